@@ -71,12 +71,11 @@ public class GameManager : MonoBehaviour
             timer += Time.deltaTime;
             IntroCanvasGroup.alpha = 1f - (timer / fadeDuration);
             yield return null;
-            // Runs after each yield while fading, so Play restarts the main track every frame
-            // until the loop ends.
-            if (mainAudio != null)
-            {
-                mainAudio.Play(); 
-            }
+        }
+
+        if (mainAudio != null)
+        {
+            mainAudio.Play(); 
         }
     }
 

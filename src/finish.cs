@@ -15,7 +15,7 @@ public GameManager gameManager;
 private bool m_IsPlayerAtExit;
 private float m_Timer;
 
-void start() {
+void Start() {
 gameManager = FindObjectOfType<GameManager>();
 }
 
