@@ -7,7 +7,7 @@ public class GameManager : MonoBehaviour
 {
     public TMP_Text timerText;
     private float timeRemaining = 12f;
-    private bool timerIsRunning = true;
+    public bool timerIsRunning = true;
     public bool isGameOver = false;
     public CanvasGroup gameOverCanvasGroup;
     private float fadeDuration = 1f; 
@@ -81,8 +81,7 @@ public class GameManager : MonoBehaviour
 
     void Update()
     {
-        // The countdown starts with the scene, during the intro, and stops once the exit sets no
-        // flag here.
+        // The countdown starts with the scene, during the intro, and stops once the exit is reached.
         if (timerIsRunning && !isGameOver)
         {
             // With 12 seconds and a frame overshooting, timeRemaining can dip below zero once

@@ -23,6 +23,7 @@ void OnTriggerEnter2D(Collider2D other) {
 // Ignored after the countdown has ended, so time-out and reaching the exit never both play.
 if (other.CompareTag("Player") && !FindObjectOfType<GameManager>().isGameOver) {
 m_IsPlayerAtExit = true;
+gameManager.timerIsRunning = false;
 FindObjectOfType<GameManager>().PlayAudio("win");
 }
 }

@@ -91,13 +91,15 @@ public class GameTests
     [Fact]
     public void ReachingTheExitPlaysWinShowsTheExitImageAndQuits()
     {
+        Play(8f);
         Play(2.7f, "right");
         Assert.True(Level.main.isPlaying);
         Play(0.2f, "right");
         Assert.True(Level.win.isPlaying);
         Assert.False(Level.main.isPlaying);
         Play(5f, "right");
-        Assert.InRange(Time.time, 6.7f, 7f);
+        Assert.InRange(Time.time, 14.7f, 15f);
+        Assert.False(Level.fail.isPlaying);
         Assert.Equal(1f, Level.exit.exitBackgroundImageCanvasGroup.alpha);
         Assert.Equal(0f, Level.gameManager.gameOverCanvasGroup.alpha);
         Assert.Same(Level.gameManager, Level.exit.gameManager);
