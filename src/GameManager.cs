@@ -54,7 +54,6 @@ public class GameManager : MonoBehaviour
     {
         IntroCanvasGroup.alpha = 1f;
         yield return new WaitForSeconds(1.5f);
-        float fadeDuration = 1f;
         // Starting at 1.5 with a 1 second duration skips this loop, so the intro stays fully shown
         // until the fade-out.
         float timer = 1.5f;
@@ -141,7 +140,6 @@ public class GameManager : MonoBehaviour
 
     private IEnumerator ShowGameOverScreen()
     {
-        float fadeDuration = 1f;
         float timer = 0f;
         while (timer < fadeDuration)
         {
@@ -150,7 +148,7 @@ public class GameManager : MonoBehaviour
             yield return null;
         }
 
-        yield return new WaitForSeconds(2f);
+        yield return new WaitForSeconds(displayImageDuration);
 
         Application.Quit();
     }
